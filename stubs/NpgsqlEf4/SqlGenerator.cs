@@ -1,22 +1,30 @@
-// Stand-in for an Entity Framework 4 provider for PostgreSQL: turns the command trees of the
-// library's jobs into PostgreSQL SQL, with every value as a parameter.
+// Stand-in for an Entity Framework 4 provider for PostgreSQL: turns the library's command trees
+// into SQL with every value as a parameter.
 namespace NpgsqlEf4 {
     using System;
     using System.Collections.Generic;
-    using System.Data.Common;
     using System.Data.Common.CommandTrees;
+    using System.Data.Metadata.Edm;
     using System.Linq;
+    using Npgsql;
 
     sealed class SqlGenerator
     {
-        private readonly DbCommand _command = NpgsqlEf4Factory.Instance.CreateCommand();
+        private static readonly Dictionary<DbExpressionKind, string> Operators = new Dictionary<DbExpressionKind, string>
+        {
+            { DbExpressionKind.And, " AND " }, { DbExpressionKind.Or, " OR " }, { DbExpressionKind.Equals, " = " },
+            { DbExpressionKind.NotEquals, " <> " }, { DbExpressionKind.LessThan, " < " }, { DbExpressionKind.LessThanOrEquals, " <= " },
+            { DbExpressionKind.GreaterThan, " > " }, { DbExpressionKind.GreaterThanOrEquals, " >= " },
+        };
 
-        public static DbCommand Generate(DbCommandTree tree)
+        private readonly NpgsqlCommand _command = new NpgsqlCommand();
+
+        public static NpgsqlCommand Generate(DbCommandTree tree)
         {
             SqlGenerator generator = new SqlGenerator();
-            foreach (KeyValuePair<string, System.Data.Metadata.Edm.TypeUsage> parameter in tree.Parameters)
+            foreach (string name in tree.Parameters.Select(parameter => parameter.Key))
             {
-                generator.AddParameter(parameter.Key, null);
+                generator._command.Parameters.Add(new NpgsqlParameter(name, null));
             }
             generator._command.CommandText = generator.Statement(tree);
             return generator._command;
@@ -24,91 +32,59 @@ namespace NpgsqlEf4 {
 
         private string Statement(DbCommandTree tree)
         {
-            if (tree is DbQueryCommandTree query)
+            switch (tree)
             {
-                return Sql(query.Query);
+                case DbQueryCommandTree query:
+                    return Sql(query.Query);
+                case DbInsertCommandTree insert:
+                    List<DbSetClause> values = insert.SetClauses.Cast<DbSetClause>().ToList();
+                    return "INSERT INTO " + Target(insert.Target) + " (" + string.Join(", ", values.Select(value => Column(value.Property)))
+                        + ") VALUES (" + string.Join(", ", values.Select(value => Sql(value.Value))) + ")";
+                case DbUpdateCommandTree update:
+                    return "UPDATE " + Target(update.Target) + " SET " + string.Join(", ", update.SetClauses.Cast<DbSetClause>()
+                        .Select(value => Column(value.Property) + " = " + Sql(value.Value))) + " WHERE " + Sql(update.Predicate);
+                default:
+                    DbDeleteCommandTree delete = (DbDeleteCommandTree)tree;
+                    return "DELETE FROM " + Target(delete.Target) + " WHERE " + Sql(delete.Predicate);
             }
-            if (tree is DbInsertCommandTree insert)
-            {
-                return "INSERT INTO " + Target(insert.Target) + " (" + string.Join(", ", insert.SetClauses.Cast<DbSetClause>().Select(c => Column(c.Property)))
-                    + ") VALUES (" + string.Join(", ", insert.SetClauses.Cast<DbSetClause>().Select(c => Sql(c.Value))) + ")";
-            }
-            if (tree is DbUpdateCommandTree update)
-            {
-                return "UPDATE " + Target(update.Target) + " SET " + string.Join(", ", update.SetClauses.Cast<DbSetClause>().Select(c => Column(c.Property) + " = " + Sql(c.Value)))
-                    + " WHERE " + Sql(update.Predicate);
-            }
-            if (tree is DbDeleteCommandTree delete)
-            {
-                return "DELETE FROM " + Target(delete.Target) + " WHERE " + Sql(delete.Predicate);
-            }
-            throw new NotSupportedException(tree.GetType().Name);
         }
 
         private string Sql(DbExpression expression)
         {
-            switch (expression.ExpressionKind)
+            switch (expression)
             {
-                case DbExpressionKind.Scan:
-                    return "SELECT * FROM " + Quote(((DbScanExpression)expression).Target.Name);
-                case DbExpressionKind.Filter:
-                    DbFilterExpression filter = (DbFilterExpression)expression;
+                case DbScanExpression scan:
+                    return "SELECT * FROM " + Quote(scan.Target.Name);
+                case DbFilterExpression filter:
                     return "SELECT * FROM " + Bind(filter.Input) + " WHERE " + Sql(filter.Predicate);
-                case DbExpressionKind.Sort:
-                    DbSortExpression sort = (DbSortExpression)expression;
+                case DbSortExpression sort:
                     return "SELECT * FROM " + Bind(sort.Input) + " ORDER BY "
                         + string.Join(", ", sort.SortOrder.Select(key => Sql(key.Expression) + (key.Ascending ? "" : " DESC")));
-                case DbExpressionKind.Limit:
-                    DbLimitExpression limit = (DbLimitExpression)expression;
+                case DbLimitExpression limit:
                     return Sql(limit.Argument) + " LIMIT " + Sql(limit.Limit);
-                case DbExpressionKind.Project:
-                    DbProjectExpression project = (DbProjectExpression)expression;
-                    if (!(project.Projection is DbNewInstanceExpression row))
-                    {
-                        throw new NotSupportedException(project.Projection.ExpressionKind.ToString());
-                    }
-                    IList<System.Data.Metadata.Edm.EdmProperty> columns = ((System.Data.Metadata.Edm.RowType)row.ResultType.EdmType).Properties;
+                case DbProjectExpression project when project.Projection is DbNewInstanceExpression row:
+                    IList<EdmProperty> columns = ((RowType)row.ResultType.EdmType).Properties;
                     return "SELECT " + string.Join(", ", row.Arguments.Select((argument, i) => Sql(argument) + " AS " + Quote(columns[i].Name)))
                         + " FROM " + Bind(project.Input);
-                case DbExpressionKind.Property:
-                    DbPropertyExpression property = (DbPropertyExpression)expression;
+                case DbPropertyExpression property:
                     return Sql(property.Instance) + "." + Quote(property.Property.Name);
-                case DbExpressionKind.VariableReference:
-                    return Quote(((DbVariableReferenceExpression)expression).VariableName);
-                case DbExpressionKind.ParameterReference:
-                    return "@" + ((DbParameterReferenceExpression)expression).ParameterName;
-                case DbExpressionKind.Constant:
-                    return "@" + AddParameter("p" + _command.Parameters.Count, ((DbConstantExpression)expression).Value);
-                case DbExpressionKind.Null:
+                case DbVariableReferenceExpression variable:
+                    return Quote(variable.VariableName);
+                case DbParameterReferenceExpression parameter:
+                    return "@" + parameter.ParameterName;
+                case DbConstantExpression constant:
+                    return "@" + _command.Parameters.AddWithValue("p" + _command.Parameters.Count, constant.Value).ParameterName;
+                case DbNullExpression _:
                     return "NULL";
-                case DbExpressionKind.IsNull:
-                    return "(" + Sql(((DbIsNullExpression)expression).Argument) + " IS NULL)";
-                case DbExpressionKind.Not:
-                    return "(NOT " + Sql(((DbNotExpression)expression).Argument) + ")";
-                case DbExpressionKind.And:
-                    return Binary((DbBinaryExpression)expression, " AND ");
-                case DbExpressionKind.Or:
-                    return Binary((DbBinaryExpression)expression, " OR ");
-                case DbExpressionKind.Equals:
-                    return Binary((DbBinaryExpression)expression, " = ");
-                case DbExpressionKind.NotEquals:
-                    return Binary((DbBinaryExpression)expression, " <> ");
-                case DbExpressionKind.LessThan:
-                    return Binary((DbBinaryExpression)expression, " < ");
-                case DbExpressionKind.LessThanOrEquals:
-                    return Binary((DbBinaryExpression)expression, " <= ");
-                case DbExpressionKind.GreaterThan:
-                    return Binary((DbBinaryExpression)expression, " > ");
-                case DbExpressionKind.GreaterThanOrEquals:
-                    return Binary((DbBinaryExpression)expression, " >= ");
+                case DbIsNullExpression isNull:
+                    return "(" + Sql(isNull.Argument) + " IS NULL)";
+                case DbNotExpression not:
+                    return "(NOT " + Sql(not.Argument) + ")";
+                case DbBinaryExpression binary when Operators.ContainsKey(binary.ExpressionKind):
+                    return "(" + Sql(binary.Left) + Operators[binary.ExpressionKind] + Sql(binary.Right) + ")";
                 default:
                     throw new NotSupportedException(expression.ExpressionKind.ToString());
             }
-        }
-
-        private string Binary(DbBinaryExpression expression, string sqlOperator)
-        {
-            return "(" + Sql(expression.Left) + sqlOperator + Sql(expression.Right) + ")";
         }
 
         private string Bind(DbExpressionBinding binding)
@@ -129,15 +105,6 @@ namespace NpgsqlEf4 {
         private static string Quote(string name)
         {
             return "\"" + name + "\"";
-        }
-
-        private string AddParameter(string name, object value)
-        {
-            DbParameter parameter = NpgsqlEf4Factory.Instance.CreateParameter();
-            parameter.ParameterName = name;
-            parameter.Value = value;
-            _command.Parameters.Add(parameter);
-            return name;
         }
     }
 }
