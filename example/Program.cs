@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using ViewModelDemo.Models;
 
-// Adds a category with two products and a product with none, reads them back, changes a price,
-// removes a product, then removes the rest so that it runs again.
 class Program
 {
     static void Main()
@@ -26,7 +24,7 @@ class Program
             context.Products.First(p => p.productID == 1).price = 15m;
             context.DeleteObject(context.Products.First(p => p.productID == 2));
             context.SaveChanges();
-            Console.WriteLine("Changed product 1's price, removed product 2; Books has {0}", context.Categories.First(c => c.categoryID == 1).Products.Count);
+            Console.WriteLine("Changed product 1, removed product 2");
             context.Products.Where(p => p.productID <= 3).ToList().ForEach(context.DeleteObject);
             context.DeleteObject(context.Categories.First(c => c.categoryID == 1));
             context.SaveChanges();

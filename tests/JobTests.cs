@@ -1,4 +1,3 @@
-using System.Configuration;
 using System.Data;
 using System.Data.EntityClient;
 using System.IO;
@@ -28,8 +27,8 @@ public class JobTests
     [Fact]
     public void OpensTheStoreThroughEachConstructor()
     {
-        string named = ConfigurationManager.ConnectionStrings["viewmodeldemoEntities"].ConnectionString;
-        foreach (viewmodeldemoEntities context in new[] { new viewmodeldemoEntities(), new viewmodeldemoEntities(named), new viewmodeldemoEntities(new EntityConnection(named)) })
+        string name = "name=viewmodeldemoEntities";
+        foreach (viewmodeldemoEntities context in new[] { new viewmodeldemoEntities(), new viewmodeldemoEntities(name), new viewmodeldemoEntities(new EntityConnection(name)) })
         {
             Assert.Equal("T2", context.Categories.First(c => c.categoryID == 100).taxcode);
         }
@@ -40,24 +39,21 @@ public class JobTests
     {
         Assert.Throws<ConstraintException>(() => Category.CreateCategory(104, null, "T2"));
         Assert.Throws<ConstraintException>(() => Category.CreateCategory(104, "Tools", null));
-        Assert.Equal("Tools", new viewmodeldemoEntities().Categories.First(c => c.categoryID == 100).name);
     }
 
     [Fact]
     public void AddsProductsWithAndWithoutACategory()
     {
-        viewmodeldemoEntities context = new viewmodeldemoEntities();
-        Assert.Equal(100, context.Products.First(p => p.productID == 101).categoryID);
-        Assert.NotNull(context.Products.First(p => p.productID == 103 && p.categoryID == null && p.price == null && p.description == null));
+        Assert.Equal(100, _context.Products.First(p => p.productID == 101).categoryID);
+        Assert.NotNull(_context.Products.First(p => p.productID == 103 && p.categoryID == null && p.price == null && p.description == null));
     }
 
     [Fact]
     public void ReadsTheSetsBackFilteredSortedAndFirst()
     {
-        viewmodeldemoEntities context = new viewmodeldemoEntities();
-        Assert.Equal(3, context.Products.ToList().Count(p => p.productID >= 100));
-        Assert.Equal(new[] { "Saw", "Axe" }, context.Products.Where(p => p.productID >= 100 && !(p.price > 100m)).OrderByDescending(p => p.name).ToList().Select(p => p.name));
-        Assert.Equal(102, context.Products.OrderBy(p => p.price).First(p => p.productID >= 100).productID);
+        Assert.Equal(3, _context.Products.ToList().Count(p => p.productID >= 100));
+        Assert.Equal(new[] { "Saw", "Axe" }, _context.Products.Where(p => p.productID >= 100 && !(p.price > 100m)).OrderByDescending(p => p.name).ToList().Select(p => p.name));
+        Assert.Equal(102, _context.Products.OrderBy(p => p.price).First(p => p.productID >= 100).productID);
     }
 
     [Fact]

@@ -1,11 +1,10 @@
-// Stand-in for an Entity Framework 4 provider for PostgreSQL: a factory that hands connections on
-// to Npgsql and serves the schemas that Mono's System.Data.Entity lacks, its services, and a
-// manifest of the store types that the model uses.
+// Stand-in EF 4 provider for PostgreSQL: factory over Npgsql, services, and store types.
 namespace NpgsqlEf4 {
     using System;
     using System.Data.Common;
     using System.Data.Common.CommandTrees;
     using System.Data.Metadata.Edm;
+    using System.IO;
     using System.Xml;
     using Npgsql;
 
@@ -15,7 +14,7 @@ namespace NpgsqlEf4 {
 
         static NpgsqlEf4Factory()
         {
-            // Mono raises this for each schema resource it lacks, and takes it from this assembly.
+            // Mono asks for each schema it lacks; this assembly embeds them.
             AppDomain.CurrentDomain.ResourceResolve += (sender, args) => typeof(NpgsqlEf4Factory).Assembly;
         }
 
@@ -50,8 +49,27 @@ namespace NpgsqlEf4 {
 
     sealed class NpgsqlEf4Manifest : DbXmlEnabledProviderManifest
     {
+        private const string Manifest = @"<ProviderManifest Namespace='NpgsqlEf4' xmlns='http://schemas.microsoft.com/ado/2006/04/edm/providermanifest'>
+  <Types>
+    <Type Name='int4' PrimitiveTypeKind='Int32' />
+    <Type Name='text' PrimitiveTypeKind='String'>
+      <FacetDescriptions>
+        <MaxLength DefaultValue='1073741823' Constant='true' />
+        <Unicode DefaultValue='true' Constant='true' />
+        <FixedLength DefaultValue='false' Constant='true' />
+      </FacetDescriptions>
+    </Type>
+    <Type Name='numeric' PrimitiveTypeKind='Decimal'>
+      <FacetDescriptions>
+        <Precision Minimum='1' Maximum='1000' DefaultValue='18' Constant='false' />
+        <Scale Minimum='0' Maximum='1000' DefaultValue='0' Constant='false' />
+      </FacetDescriptions>
+    </Type>
+  </Types>
+</ProviderManifest>";
+
         public NpgsqlEf4Manifest()
-            : base(XmlReader.Create(typeof(NpgsqlEf4Manifest).Assembly.GetManifestResourceStream("Manifest.xml")))
+            : base(XmlReader.Create(new StringReader(Manifest)))
         {
         }
 

@@ -1,5 +1,4 @@
-// Stand-in for an Entity Framework 4 provider for PostgreSQL: turns the library's command trees
-// into SQL with every value as a parameter.
+// Stand-in EF 4 provider for PostgreSQL: command trees to SQL, with every value a parameter.
 namespace NpgsqlEf4 {
     using System;
     using System.Collections.Generic;
@@ -7,14 +6,14 @@ namespace NpgsqlEf4 {
     using System.Data.Metadata.Edm;
     using System.Linq;
     using Npgsql;
+    using static System.Data.Common.CommandTrees.DbExpressionKind;
 
     sealed class SqlGenerator
     {
         private static readonly Dictionary<DbExpressionKind, string> Operators = new Dictionary<DbExpressionKind, string>
         {
-            { DbExpressionKind.And, " AND " }, { DbExpressionKind.Or, " OR " }, { DbExpressionKind.Equals, " = " },
-            { DbExpressionKind.NotEquals, " <> " }, { DbExpressionKind.LessThan, " < " }, { DbExpressionKind.LessThanOrEquals, " <= " },
-            { DbExpressionKind.GreaterThan, " > " }, { DbExpressionKind.GreaterThanOrEquals, " >= " },
+            { And, " AND " }, { Or, " OR " }, { DbExpressionKind.Equals, " = " }, { NotEquals, " <> " },
+            { LessThan, " < " }, { LessThanOrEquals, " <= " }, { GreaterThan, " > " }, { GreaterThanOrEquals, " >= " },
         };
 
         private readonly NpgsqlCommand _command = new NpgsqlCommand();
@@ -38,11 +37,11 @@ namespace NpgsqlEf4 {
                     return Sql(query.Query);
                 case DbInsertCommandTree insert:
                     List<DbSetClause> values = insert.SetClauses.Cast<DbSetClause>().ToList();
-                    return "INSERT INTO " + Target(insert.Target) + " (" + string.Join(", ", values.Select(value => Column(value.Property)))
+                    return "INSERT INTO " + Target(insert.Target) + " (" + string.Join(", ", values.Select(Column))
                         + ") VALUES (" + string.Join(", ", values.Select(value => Sql(value.Value))) + ")";
                 case DbUpdateCommandTree update:
                     return "UPDATE " + Target(update.Target) + " SET " + string.Join(", ", update.SetClauses.Cast<DbSetClause>()
-                        .Select(value => Column(value.Property) + " = " + Sql(value.Value))) + " WHERE " + Sql(update.Predicate);
+                        .Select(value => Column(value) + " = " + Sql(value.Value))) + " WHERE " + Sql(update.Predicate);
                 default:
                     DbDeleteCommandTree delete = (DbDeleteCommandTree)tree;
                     return "DELETE FROM " + Target(delete.Target) + " WHERE " + Sql(delete.Predicate);
@@ -97,9 +96,9 @@ namespace NpgsqlEf4 {
             return Quote(((DbScanExpression)target.Expression).Target.Name) + " AS " + Quote(target.VariableName);
         }
 
-        private static string Column(DbExpression property)
+        private static string Column(DbSetClause clause)
         {
-            return Quote(((DbPropertyExpression)property).Property.Name);
+            return Quote(((DbPropertyExpression)clause.Property).Property.Name);
         }
 
         private static string Quote(string name)
