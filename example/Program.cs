@@ -19,7 +19,7 @@ class Program
         {
             foreach (Product product in context.Products.Where(p => p.productID <= 3).ToList())
             {
-                Console.WriteLine("Product {0} {1} {2} in {3}", product.productID, product.name, product.price, product.Category?.name);
+                Console.WriteLine("Product {0} {1} {2} in {3} of {4}", product.productID, product.name, product.price, product.Category?.name, product.Category?.Products.Count);
             }
             context.Products.First(p => p.productID == 1).price = 15m;
             context.DeleteObject(context.Products.First(p => p.productID == 2));

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 using ViewModelDemo.Models;
 using Xunit;
 
-// One test a job, on the database of src/App.config; the keys from 100 up are the tests'.
+// One test a job; the keys from 100 up are the tests'.
 public class JobTests
 {
     private readonly viewmodeldemoEntities _context = new viewmodeldemoEntities();
